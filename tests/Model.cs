@@ -47,13 +47,17 @@ namespace WelviVio.Tests
         }
 
         /// <summary>Writes a family file of the stand-in's text form and loads it, as a host would.</summary>
-        public FamilySymbol LoadFamily(string name, params string[] connectors)
+        public FamilySymbol LoadFamily(string name, string text)
         {
             string path = Path.Combine(Path.GetTempPath(), name + ".rfa");
-            File.WriteAllLines(path, connectors.Select(c => "connector " + c));
+            File.WriteAllText(path, text);
             Doc.LoadFamily(path, out Family family);
             return new FilteredElementCollector(Doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>().Single(s => s.Family == family);
         }
+
+        /// <summary>A tee, or with a fourth connector a cross: 1 faces -X, 2 +X, 3 +Y, 4 -Y.</summary>
+        public const string Tee = "connector -0.5 0 0 -1 0 0\nconnector 0.5 0 0 1 0 0\nconnector 0 0.5 0 0 1 0\n";
+        public const string Cross = Tee + "connector 0 -0.5 0 0 -1 0\n";
 
         public List<FamilyInstance> Fittings() =>
             new FilteredElementCollector(Doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToList();
