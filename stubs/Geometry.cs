@@ -52,20 +52,18 @@ namespace Autodesk.Revit.DB
 
     public class Line : Curve
     {
-        private Line(XYZ origin, XYZ end, bool isBound)
+        private Line(XYZ origin, XYZ end)
         {
             Origin = origin;
             End = end;
-            IsBound = isBound;
         }
 
         public XYZ Origin { get; }
         public XYZ Direction => (End - Origin).Normalize();
-        public bool IsBound { get; }
         internal XYZ End { get; }
 
-        public static Line CreateBound(XYZ start, XYZ end) => new Line(start, end, true);
-        public static Line CreateUnbound(XYZ origin, XYZ direction) => new Line(origin, origin + direction.Normalize(), false);
+        public static Line CreateBound(XYZ start, XYZ end) => new Line(start, end);
+        public static Line CreateUnbound(XYZ origin, XYZ direction) => new Line(origin, origin + direction.Normalize());
 
         public XYZ GetEndPoint(int index) => index == 0 ? Origin : End;
     }

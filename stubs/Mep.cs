@@ -85,8 +85,6 @@ namespace Autodesk.Revit.DB
 
         internal ConnectorSet(IEnumerable<Connector> connectors) { _connectors = connectors.ToList(); }
 
-        public int Size => _connectors.Count;
-
         public ConnectorSetIterator ForwardIterator() => new ConnectorSetIterator(_connectors);
 
         public IEnumerator GetEnumerator() => _connectors.GetEnumerator();
@@ -186,18 +184,19 @@ namespace Autodesk.Revit.DB.Mechanical
             : base(document, ductType.Shape, start, end)
         {
             DuctType = ductType;
-            ReferenceLevel = level;
+            _level = level;
         }
 
+        private readonly Level _level;
+
         public DuctType DuctType { get; }
-        public Level ReferenceLevel { get; }
 
         public static Duct Create(Document document, ElementId ductTypeId, ElementId levelId, XYZ startPoint, XYZ endPoint) =>
             new Duct(document, (DuctType)document.GetElement(ductTypeId), (Level)document.GetElement(levelId), startPoint, endPoint);
 
         internal override Element Copy()
         {
-            Duct copy = new Duct(Document, DuctType, ReferenceLevel, Start, End);
+            Duct copy = new Duct(Document, DuctType, _level, Start, End);
             CopySizeTo(copy);
             return copy;
         }
@@ -230,11 +229,9 @@ namespace Autodesk.Revit.DB
         public RoutingPreferenceRule(ElementId mepPartId, string description)
         {
             MEPPartId = mepPartId;
-            Description = description;
         }
 
         public ElementId MEPPartId { get; }
-        public string Description { get; }
     }
 
     public class RoutingPreferenceManager
