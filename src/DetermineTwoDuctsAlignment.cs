@@ -99,6 +99,10 @@ namespace WelviVio.Public
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
+                if (_widthDirection == null)
+                {
+                    return false;
+                }
                 // Parallel ducts are tested across A's width axis (BasisX). Non-parallel ducts are
                 // tested along A's connector axis (BasisZ).
                 if (AreParallel())
@@ -121,6 +125,10 @@ namespace WelviVio.Public
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
+                if (_widthDirection == null)
+                {
+                    return false;
+                }
                 if (AreParallel())
                 {
                     _isBottomAlign = CheckBottomAlignParallel();
@@ -141,6 +149,10 @@ namespace WelviVio.Public
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
+                if (_widthDirection == null)
+                {
+                    return false;
+                }
                 if (AreParallel())
                 {
                     _isVerticalMiddleAlign = CheckVerticalMiddleAlignParallel();
@@ -165,7 +177,7 @@ namespace WelviVio.Public
                 // Left, right and horizontal-middle only make sense for parallel ducts. Here false
                 // is returned without updating _isLeftAlign, so the field can hold a result from
                 // an earlier parallel state.
-                if (!AreParallel())
+                if (!AreParallel() || _widthDirection == null)
                 {
                     return false;
                 }
@@ -185,7 +197,7 @@ namespace WelviVio.Public
             {
                 // As with IsLeftAlign, a non-parallel pair yields false and _isRightAlign is left
                 // untouched.
-                if (!AreParallel())
+                if (!AreParallel() || _widthDirection == null)
                 {
                     return false;
                 }
@@ -205,7 +217,7 @@ namespace WelviVio.Public
             {
                 // As with IsLeftAlign, a non-parallel pair yields false and
                 // _isHorizontalMiddleAlign is left untouched.
-                if (!AreParallel())
+                if (!AreParallel() || _widthDirection == null)
                 {
                     return false;
                 }
@@ -308,8 +320,8 @@ namespace WelviVio.Public
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CalculatePoints()
         {
-            // If the directions fail, the corner and middle fields stay null. Any later check that
-            // builds a line from them has no point to start from.
+            // If the directions fail, the corner and middle fields stay null, and every alignment
+            // property then reports false.
             if (!InitDirections())
             {
                 return;
@@ -372,9 +384,9 @@ namespace WelviVio.Public
             // from the line is sideways along the width direction.
             Line line = Line.CreateUnbound(_rightBottom, _connectorA.CoordinateSystem.BasisZ);
             XYZ point = _connectorB.Origin + _heightDirection * (-size / 2);
-            // The vector runs from the point to its foot on the line, normalised. When the point
-            // lies on the line, this is a zero vector and is caught just below.
-            XYZ direction = (new HYLine(line).GetProject(point) - point).Normalize();
+            // The vector runs from the point to its foot on the line. When the point lies on the
+            // line, this is a zero vector and is caught just below; otherwise it is normalised.
+            XYZ direction = new HYLine(line).GetProject(point) - point;
 
             if (IsZeroVector(direction))
             {
@@ -382,7 +394,7 @@ namespace WelviVio.Public
             }
             // The tolerance of 0.001 is on unit vectors. Any height-wise component of the offset
             // tips the direction off the width axis and fails the test.
-            return direction.IsAlmostEqualTo(_widthDirection, 0.001) || direction.IsAlmostEqualTo(-_widthDirection, 0.001);
+            return direction.Normalize().IsAlmostEqualTo(_widthDirection, 0.001) || direction.Normalize().IsAlmostEqualTo(-_widthDirection, 0.001);
         }
 
         /// <summary>
@@ -422,13 +434,13 @@ namespace WelviVio.Public
             // top-edge point, offset by +size/2.
             Line line = Line.CreateUnbound(_rightTop, _connectorA.CoordinateSystem.BasisZ);
             XYZ point = _connectorB.Origin + _heightDirection * (size / 2);
-            XYZ direction = (new HYLine(line).GetProject(point) - point).Normalize();
+            XYZ direction = new HYLine(line).GetProject(point) - point;
 
             if (IsZeroVector(direction))
             {
                 return true;
             }
-            return direction.IsAlmostEqualTo(_widthDirection, 0.001) || direction.IsAlmostEqualTo(-_widthDirection, 0.001);
+            return direction.Normalize().IsAlmostEqualTo(_widthDirection, 0.001) || direction.Normalize().IsAlmostEqualTo(-_widthDirection, 0.001);
         }
 
         /// <summary>
@@ -441,13 +453,13 @@ namespace WelviVio.Public
             // An offset purely along the width axis still counts as vertically centred.
             Line line = Line.CreateUnbound(_widthMiddle, _connectorA.CoordinateSystem.BasisZ);
             XYZ point = _connectorB.Origin;
-            XYZ direction = (new HYLine(line).GetProject(point) - point).Normalize();
+            XYZ direction = new HYLine(line).GetProject(point) - point;
 
             if (IsZeroVector(direction))
             {
                 return true;
             }
-            return direction.IsAlmostEqualTo(_widthDirection, 0.001) || direction.IsAlmostEqualTo(-_widthDirection, 0.001);
+            return direction.Normalize().IsAlmostEqualTo(_widthDirection, 0.001) || direction.Normalize().IsAlmostEqualTo(-_widthDirection, 0.001);
         }
 
         /// <summary>
@@ -472,7 +484,7 @@ namespace WelviVio.Public
             // or behind A.
             Line line = Line.CreateUnbound(_rightBottom, _connectorA.CoordinateSystem.BasisX);
             XYZ point = _connectorB.Origin + _heightDirection * (-size / 2);
-            XYZ direction = (new HYLine(line).GetProject(point) - point).Normalize();
+            XYZ direction = new HYLine(line).GetProject(point) - point;
 
             if (IsZeroVector(direction))
             {
@@ -480,7 +492,7 @@ namespace WelviVio.Public
             }
             // The offset is compared with the raw base vector. The match relies on the caller
             // passing a unit-length vector.
-            return direction.IsAlmostEqualTo(_baseVector, 0.001) || direction.IsAlmostEqualTo(-_baseVector, 0.001);
+            return direction.Normalize().IsAlmostEqualTo(_baseVector, 0.001) || direction.Normalize().IsAlmostEqualTo(-_baseVector, 0.001);
         }
 
         /// <summary>
@@ -502,13 +514,13 @@ namespace WelviVio.Public
 
             Line line = Line.CreateUnbound(_rightTop, _connectorA.CoordinateSystem.BasisX);
             XYZ point = _connectorB.Origin + _heightDirection * (size / 2);
-            XYZ direction = (new HYLine(line).GetProject(point) - point).Normalize();
+            XYZ direction = new HYLine(line).GetProject(point) - point;
 
             if (IsZeroVector(direction))
             {
                 return true;
             }
-            return direction.IsAlmostEqualTo(_baseVector, 0.001) || direction.IsAlmostEqualTo(-_baseVector, 0.001);
+            return direction.Normalize().IsAlmostEqualTo(_baseVector, 0.001) || direction.Normalize().IsAlmostEqualTo(-_baseVector, 0.001);
         }
 
         /// <summary>
@@ -521,13 +533,13 @@ namespace WelviVio.Public
             // B's centre must sit on A's height centreline.
             Line line = Line.CreateUnbound(_widthMiddle, _connectorA.CoordinateSystem.BasisX);
             XYZ point = _connectorB.Origin;
-            XYZ direction = (new HYLine(line).GetProject(point) - point).Normalize();
+            XYZ direction = new HYLine(line).GetProject(point) - point;
 
             if (IsZeroVector(direction))
             {
                 return true;
             }
-            return direction.IsAlmostEqualTo(_baseVector, 0.001) || direction.IsAlmostEqualTo(-_baseVector, 0.001);
+            return direction.Normalize().IsAlmostEqualTo(_baseVector, 0.001) || direction.Normalize().IsAlmostEqualTo(-_baseVector, 0.001);
         }
 
         /// <summary>
@@ -553,13 +565,13 @@ namespace WelviVio.Public
             // point must lie on it, or differ from it only along the base vector.
             Line line = Line.CreateUnbound(_leftBottom, _heightDirection);
             XYZ point = _connectorB.Origin + _widthDirection * (-size / 2);
-            XYZ direction = (new HYLine(line).GetProject(point) - point).Normalize();
+            XYZ direction = new HYLine(line).GetProject(point) - point;
 
             if (IsZeroVector(direction))
             {
                 return true;
             }
-            return direction.IsAlmostEqualTo(_baseVector, 0.001) || direction.IsAlmostEqualTo(-_baseVector, 0.001);
+            return direction.Normalize().IsAlmostEqualTo(_baseVector, 0.001) || direction.Normalize().IsAlmostEqualTo(-_baseVector, 0.001);
         }
 
         /// <summary>
@@ -583,13 +595,13 @@ namespace WelviVio.Public
             // right-edge point.
             Line line = Line.CreateUnbound(_rightBottom, _heightDirection);
             XYZ point = _connectorB.Origin + _widthDirection * (size / 2);
-            XYZ direction = (new HYLine(line).GetProject(point) - point).Normalize();
+            XYZ direction = new HYLine(line).GetProject(point) - point;
 
             if (IsZeroVector(direction))
             {
                 return true;
             }
-            return direction.IsAlmostEqualTo(_baseVector, 0.001) || direction.IsAlmostEqualTo(-_baseVector, 0.001);
+            return direction.Normalize().IsAlmostEqualTo(_baseVector, 0.001) || direction.Normalize().IsAlmostEqualTo(-_baseVector, 0.001);
         }
 
         /// <summary>
@@ -602,13 +614,13 @@ namespace WelviVio.Public
             // width centre. So B's centre must lie on A's vertical centreline.
             Line line = Line.CreateUnbound(_heightMiddle, _heightDirection);
             XYZ point = _connectorB.Origin;
-            XYZ direction = (new HYLine(line).GetProject(point) - point).Normalize();
+            XYZ direction = new HYLine(line).GetProject(point) - point;
 
             if (IsZeroVector(direction))
             {
                 return true;
             }
-            return direction.IsAlmostEqualTo(_baseVector, 0.001) || direction.IsAlmostEqualTo(-_baseVector, 0.001);
+            return direction.Normalize().IsAlmostEqualTo(_baseVector, 0.001) || direction.Normalize().IsAlmostEqualTo(-_baseVector, 0.001);
         }
 
         /// <summary>

@@ -39,14 +39,28 @@ namespace WelviVio.Tests
             Assert.Equal(new[] { horizontal }, alignment.GetHorizontalAlignmentsByTwoDucts().ToArray());
         }
 
-        [Fact]
-        public void PerpendicularBranchWithBottomLevel_IsTopAlignedOnly()
+        // The second branch starts on A's side face, its bottom a millionth of a foot above A's:
+        // that still counts as level.
+        [Theory]
+        [InlineData(1, 2.9)]
+        [InlineData(0.5, 2.900001)]
+        public void PerpendicularBranchWithBottomLevel_IsTopAlignedOnly(double y, double z)
         {
             Model m = new Model();
-            DetermineTwoDuctsAlignment alignment = Align(m.Duct(-10, 0, -1, 0), m.Duct(0, 1, 0, 10, 0.6, 0.3, 2.9));
+            DetermineTwoDuctsAlignment alignment = Align(m.Duct(-10, 0, -1, 0), m.Duct(0, y, 0, 10, 0.6, 0.3, z));
 
             Assert.Equal(new[] { Alignments.Top }, alignment.GetVerticalAlignmentsByTwoDucts().ToArray());
             Assert.Empty(alignment.GetHorizontalAlignmentsByTwoDucts().ToArray());
+        }
+
+        [Fact]
+        public void BaseVectorOffConnectorAxis_ReportsNoAlignment()
+        {
+            Model m = new Model();
+            DetermineTwoDuctsAlignment alignment = new DetermineTwoDuctsAlignment(XYZ.BasisZ, m.Duct(-10, 0, -1, 0), m.Duct(1, 0, 10, 0));
+
+            Assert.Empty(alignment.GetVerticalAlignmentsByTwoDucts());
+            Assert.Empty(alignment.GetHorizontalAlignmentsByTwoDucts());
         }
 
         [Fact]
