@@ -519,15 +519,15 @@ namespace WelviVio.Public
             Parameter param_Height = fi.GetParameter("Height");
             Parameter param_Height1 = fi.GetParameter("Height1");
             Parameter param_Height2 = fi.GetParameter("Height2");
-            // d and d2 are the width and height of the duct end paired with fitting connector 1.
+            // The main duct's size is read from the duct end paired with fitting connector 1.
             // Both need a match for connector Id 1, or reading Value fails and the whole
             // connection returns false.
-            double d = dicConn.FirstOrDefault(o => o.Key.Id == 1).Value.Width;
-            double d2 = dicConn.FirstOrDefault(o => o.Key.Id == 1).Value.Height;
+            double mainWidth = dicConn.FirstOrDefault(o => o.Key.Id == 1).Value.Width;
+            double mainHeight = dicConn.FirstOrDefault(o => o.Key.Id == 1).Value.Height;
             XYZ zDir = new XYZ(0, 0, 1);
-            double x = 0;
-            double y = 0;
-            double z = 0;
+            double height = 0;
+            double height1 = 0;
+            double height2 = 0;
 
             List<Connector> listKey = new List<Connector>(dicConn.Keys);
             List<Connector> listValue = new List<Connector>(dicConn.Values);
@@ -542,29 +542,29 @@ namespace WelviVio.Public
                     param_w.Set(listValue[0].Width);
                 }
                 // Both Height and Height1 sit at half the width of connector 1's duct. For
-                // example, a width of 0.8 ft gives x = y = 0.4.
-                x = d / 2;
-                y = d / 2;
+                // example, a width of 0.8 ft gives height = height1 = 0.4.
+                height = mainWidth / 2;
+                height1 = mainWidth / 2;
 
-                // alignType picks the branch height offset. With d2 = 0.5 and a branch height of
-                // 0.3: 0 (bottom) gives 0.15, 1 (centre) gives 0.25, 2 (top) gives 0.5 − 0.15 =
-                // 0.35. Any other value leaves z at 0.
+                // alignType picks the branch height offset. With mainHeight = 0.5 and a branch
+                // height of 0.3: 0 (bottom) gives 0.15, 1 (centre) gives 0.25, 2 (top) gives
+                // 0.5 − 0.15 = 0.35. Any other value leaves height2 at 0.
                 if (alignType == 0)
                 {
-                    z = listValue[1].Height / 2;
+                    height2 = listValue[1].Height / 2;
                 }
                 else if (alignType == 1)
                 {
-                    z = d2 / 2;
+                    height2 = mainHeight / 2;
                 }
                 else if (alignType == 2)
                 {
-                    z = d2 - listValue[1].Height / 2;
+                    height2 = mainHeight - listValue[1].Height / 2;
                 }
 
-                param_Height.Set(x);
-                param_Height1.Set(y);
-                param_Height2.Set(z);
+                param_Height.Set(height);
+                param_Height1.Set(height1);
+                param_Height2.Set(height2);
                 param_h1.Set(listValue[1].Height);
                 param_w1.Set(listValue[1].Width);
 
@@ -591,30 +591,31 @@ namespace WelviVio.Public
                     param_w.Set(listValue[0].Height);
                 }
 
-                // Offsets are measured along height d2. For example, with d2 = 0.5 and branch
-                // heights 0.3 and 0.2, alignType 0 gives x = 0.35 and y = 0.4, and alignType 2
-                // gives x = 0.15 and y = 0.1. z is always half of d.
+                // Offsets are measured along mainHeight. For example, with mainHeight = 0.5 and
+                // branch heights 0.3 and 0.2, alignType 0 gives height = 0.35 and height1 = 0.4,
+                // and alignType 2 gives height = 0.15 and height1 = 0.1. height2 is always half of
+                // mainWidth.
                 if (alignType == 0)
                 {
-                    x = d2 - listValue[1].Height / 2;
-                    y = d2 - listValue[2].Height / 2;
-                    z = d / 2;
+                    height = mainHeight - listValue[1].Height / 2;
+                    height1 = mainHeight - listValue[2].Height / 2;
+                    height2 = mainWidth / 2;
                 }
                 else if (alignType == 1)
                 {
-                    x = d2 / 2;
-                    y = d2 / 2;
-                    z = d / 2;
+                    height = mainHeight / 2;
+                    height1 = mainHeight / 2;
+                    height2 = mainWidth / 2;
                 }
                 else if (alignType == 2)
                 {
-                    x = listValue[1].Height / 2;
-                    y = listValue[2].Height / 2;
-                    z = d / 2;
+                    height = listValue[1].Height / 2;
+                    height1 = listValue[2].Height / 2;
+                    height2 = mainWidth / 2;
                 }
-                param_Height.Set(x);
-                param_Height1.Set(y);
-                param_Height2.Set(z);
+                param_Height.Set(height);
+                param_Height1.Set(height1);
+                param_Height2.Set(height2);
                 param_h1.Set(listValue[1].Width);
                 param_w1.Set(listValue[1].Height);
 

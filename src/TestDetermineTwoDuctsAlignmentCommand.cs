@@ -34,9 +34,9 @@ namespace WelviVio.Public
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override Result HYExecute()
         {
-            ISelectionFilter seldut = new DuctFilter();
-            Reference refer = Sel.PickObject(ObjectType.Element, seldut, "请拾取第一个风管");
-            Reference refer2 = Sel.PickObject(ObjectType.Element, seldut, "请拾取第二个风管");
+            ISelectionFilter ductFilter = new DuctFilter();
+            Reference refer = Sel.PickObject(ObjectType.Element, ductFilter, "请拾取第一个风管");
+            Reference refer2 = Sel.PickObject(ObjectType.Element, ductFilter, "请拾取第二个风管");
 
             Duct duct = Doc.GetElement(refer) as Duct;
             Duct duct2 = Doc.GetElement(refer2) as Duct;
