@@ -524,17 +524,15 @@ namespace WelviVio.Public
             // connection returns false.
             double mainWidth = dicConn.FirstOrDefault(o => o.Key.Id == 1).Value.Width;
             double mainHeight = dicConn.FirstOrDefault(o => o.Key.Id == 1).Value.Height;
-            XYZ zDir = new XYZ(0, 0, 1);
             double height = 0;
             double height1 = 0;
             double height2 = 0;
 
-            List<Connector> listKey = new List<Connector>(dicConn.Keys);
             List<Connector> listValue = new List<Connector>(dicConn.Values);
             //只要是正三通的族不能用限制法
             if (fi.Symbol.Family.Name.Contains("正通") && 
-                !fi.FacingOrientation.CrossProduct(fi.HandOrientation).IsAlmostEqualTo(zDir, 0.001) && 
-                !fi.FacingOrientation.CrossProduct(fi.HandOrientation).IsAlmostEqualTo(-zDir, 0.001))
+                !fi.FacingOrientation.CrossProduct(fi.HandOrientation).IsAlmostEqualTo(XYZ.BasisZ, 0.001) && 
+                !fi.FacingOrientation.CrossProduct(fi.HandOrientation).IsAlmostEqualTo(-XYZ.BasisZ, 0.001))
             {
                 if (dicConn.Count == 3)
                 {
@@ -680,7 +678,7 @@ namespace WelviVio.Public
             // Sorting by fitting connector Id makes the result order fixed: index 0 belongs to
             // fitting connector 1, then 2, then 3. ModifyTeeSizeConnect reads listValue[0..2] by
             // that position, so this order decides which duct sets which size parameter.
-            dicRet = dicRet.OrderBy(o => (int)o.Key.Id).ToDictionary(k => k.Key, v => v.Value);
+            dicRet = dicRet.OrderBy(o => o.Key.Id).ToDictionary(k => k.Key, v => v.Value);
             return dicRet;
         }
         /// <summary>
@@ -1232,10 +1230,9 @@ namespace WelviVio.Public
                 return null;
             }
             HYRotateFamilyInstance connectorHelper = new HYRotateFamilyInstance();
-            IList<Duct> ducts = new List<Duct>();
             // Separate replaces the duct with two pieces at the crossing point. Both pieces are
             // then moved by MovePiping.
-            ducts = ductLine1.Separate(point);
+            IList<Duct> ducts = ductLine1.Separate(point);
                     connectorHelper.MovePiping(ducts[0]); //移动骨架线段位置
                     connectorHelper.MovePiping(ducts[1]);
             // The piece nearer the click point comes first.
@@ -1683,9 +1680,9 @@ namespace WelviVio.Public
             // When the two directions are parallel, the cross product is zero and Z is used as the
             // axis.
             XYZ axis = basisOld.CrossProduct(basisDuct).Normalize(); //获取垂直的轴向
-            if (axis.IsAlmostEqualTo(new XYZ(0, 0, 0)))
+            if (axis.IsAlmostEqualTo(XYZ.Zero))
             {
-                axis = new XYZ(0, 0, 1);
+                axis = XYZ.BasisZ;
             }
             // The angle is measured in the plane normal to the axis, from the fitting's main
             // direction to the reversed duct direction.

@@ -403,10 +403,9 @@ namespace WelviVio.Public
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsZeroVector(XYZ dir)
         {
-            XYZ zPoint = new XYZ(0, 0, 0);
             // The tolerance of 0.0001 applies to each coordinate. A point within that distance of
             // the line counts as lying on it.
-            if (dir.IsAlmostEqualTo(zPoint, 0.0001))
+            if (dir.IsAlmostEqualTo(XYZ.Zero, 0.0001))
             {
                 return true;
             }
